@@ -51,9 +51,8 @@ namespace BelneLia.BatchPlus
         {
             if (filename == null || filename.Equals(string.Empty))
             {
-                // Null or empty input falls back to the bare file-name constant, without the
-                // application-data folder.
-                _fileName = _File_NAME;
+                // Null or empty input falls back to the default log under the application-data folder.
+                _fileName = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\BelneLia\Aspen Batch Process Developer\24" + _File_NAME;
                 return;
             }
 

@@ -84,22 +84,7 @@ namespace BelneLia.BatchPlus.Tests
         }
 
         [Fact]
-        public void SetLogFile_NullOrEmpty_FallsBackToBareFileName()
-        {
-            NewLogFile();
-            int boxes;
-            foreach (string name in new[] { null, string.Empty })
-            {
-                File.Delete(@"\LogFile.txt");
-                LogHelper.SetLogFile(name);
-                Assert.True(LogClosingBoxes(() => LogHelper.Log("fallback"), out boxes));
-                Assert.Equal("[Error] fallback", File.ReadAllLines(@"\LogFile.txt")[1]);
-            }
-            File.Delete(@"\LogFile.txt");
-        }
-
-        [Fact]
-        public void Log_WithNothingConfigured_WritesUnderApplicationData()
+        public void Log_WithNothingConfiguredOrSetLogFileNullOrEmpty_WritesUnderApplicationData()
         {
             // Under Mono the application-data folder follows XDG_CONFIG_HOME: point it at an empty
             // folder, so the static constructor has to create the log's folder there.
@@ -112,7 +97,8 @@ namespace BelneLia.BatchPlus.Tests
                 domain.DoCallBack(LogDefault);
                 string appData = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
                 Assert.Contains(Directory.GetFiles(appData, "LogFile.txt", SearchOption.AllDirectories),
-                    f => File.ReadAllLines(f).Contains("[Error] default location"));
+                    f => File.ReadAllLines(f).Where(l => l.StartsWith("[")).SequenceEqual(
+                        new[] { "[Error] default location", "[Error] fallback", "[Error] fallback" }));
             }
             finally
             {
@@ -128,6 +114,13 @@ namespace BelneLia.BatchPlus.Tests
             int boxes;
             if (!LogClosingBoxes(() => LogHelper.Log("default location"), out boxes))
                 throw new InvalidOperationException("default log was not written");
+            // A null or empty name sets the default log back, whatever file was chosen before.
+            foreach (string name in new[] { null, string.Empty })
+            {
+                NewLogFile();
+                LogHelper.SetLogFile(name);
+                LogClosingBoxes(() => LogHelper.Log("fallback"), out boxes);
+            }
         }
 
         [Fact]
